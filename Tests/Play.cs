@@ -14,6 +14,11 @@ public abstract class Play : IDisposable {
 	protected readonly List<string> labels = new List<string>();
 
 	protected Play() {
+		Restart();
+	}
+
+	/// A new run of the game: the world, the clock and the static state start over, the save stays.
+	protected void Restart() {
 		Host.Reset();
 		Application.persistentDataPath = saveFolder;
 		Host.LabelShown += labels.Add;
@@ -43,6 +48,11 @@ public abstract class Play : IDisposable {
 			Host.Update();
 		}
 		return condition();
+	}
+
+	protected static void Touch(float x, float y, TouchPhase phase) {
+		Host.touches = new[] { new Touch { fingerId = 0, position = new Vector2(x, y), phase = phase } };
+		Host.Update();
 	}
 
 	protected static T Find<T>(string name) where T : class { return GameObject.Find(name)?.GetComponent<T>(); }

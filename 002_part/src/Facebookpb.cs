@@ -84,7 +84,7 @@ public class Facebookpb : MonoBehaviour {
 	public void ShareWithFriends(){
 		// SendMessage runs receivers synchronously, so addressAppMain must be set by the time the
 		// Uri below is built. A null string makes Uri throw.
-		gameObject.SendMessage("ReceiveAppMainPageAddressFacebook");
+		gameObject.SendMessage("ReceiveAppMainPageAddress", Manager.AppMainPageAddress());
 		FB.ShareLink(new System.Uri(addressAppMain), "The fair man", "Free iOS & Android Horror Game", new System.Uri("http://s28.postimg.org/6vomsw3e5/icon_round.png"), result => {
 			FBFeedCallback(result);
 		}

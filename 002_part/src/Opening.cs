@@ -9,6 +9,7 @@ public class Opening : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 		initialBookPage = book.page;
+		StartCoroutine(Process());
 	}
 	
 	IEnumerator Process(){

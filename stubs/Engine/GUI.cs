@@ -25,11 +25,12 @@ namespace UnityEngine {
 
 	public static class GUI {
 		internal static readonly List<string> labels = new List<string>();
+		public static readonly List<Texture> drawn = new List<Texture>();
 		public static Color color = Color.white;
 		public static int depth;
 		public static Matrix4x4 matrix;
 
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode = ScaleMode.StretchToFill, bool alphaBlend = true, float imageAspect = 0) {}
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode = ScaleMode.StretchToFill, bool alphaBlend = true, float imageAspect = 0) { drawn.Add(image); }
 
 		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 

@@ -120,6 +120,7 @@ namespace UnityEngine {
 			foreach(var b in Behaviours(true)) Call(b, "LateUpdate");
 			Triggers();
 			GUI.labels.Clear();
+			GUI.drawn.Clear();
 			foreach(var b in Behaviours(true)) Call(b, "OnGUI");
 			foreach(var text in GUI.labels.Where(t => !labelsBefore.Contains(t))) LabelShown?.Invoke(text);
 			labelsBefore = new HashSet<string>(GUI.labels);
