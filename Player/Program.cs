@@ -39,6 +39,7 @@ public static class Commands {
 				Host.keys.Add(key);
 				Frames(words[0] == "hold" ? Number(words[2]) : 0);
 				Host.keys.Remove(key);
+				if(words[0] == "press") Frames(0);
 				break;
 			case "click":
 				var button = GameObject.Find(rest)?.GetComponent<Button>();
@@ -63,8 +64,7 @@ public static class Commands {
 					Host.inputString = rest;
 					Frames(0);
 					Run("press Return");
-				}
-				Frames(0);
+				} else Frames(0);
 				break;
 			default:
 				Console.WriteLine("unknown command " + words[0]);

@@ -42,6 +42,10 @@ namespace UnityEngine {
 
 		/// Clears the world, the clock, the input and the registrations, for a fresh run.
 		public static void Reset() {
+			foreach(var go in objects) {
+				go.destroyed = true;
+				go.components.ForEach(c => c.destroyed = true);
+			}
 			objects.Clear(); routines.Clear(); pendingDestroy.Clear(); toAwake.Clear();
 			scenes.Clear(); sceneOrder.Clear(); prefabBuilders.Clear(); prefabs.Clear();
 			overlaps.Clear(); labelsBefore.Clear(); log.Clear(); keys.Clear();
