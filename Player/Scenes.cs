@@ -253,7 +253,7 @@ public static class Scenes {
 			item.usable = types[i] != ItemType.Key;
 			item.requiredToAppear = i;
 		}
-		var door = Make("FrontDoor", null, 0, 1, -45);
+		var door = Make("FrontDoor", null, 20, 1, -45);
 		var doorway = door.AddComponent<Collider>();
 		doorway.isTrigger = true;
 		doorway.size = new Vector3(4, 3, 1);
