@@ -116,7 +116,7 @@ public class MenuTests : Play {
 			while(true) {
 				using(var client = await listener.AcceptTcpClientAsync()) {
 					var stream = client.GetStream();
-					await stream.ReadAsync(new byte[4096]);
+					await new System.IO.StreamReader(stream).ReadLineAsync();
 					var answer = Encoding.ASCII.GetBytes("HTTP/1.1 " + (int)status + " X\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
 					await stream.WriteAsync(answer);
 				}

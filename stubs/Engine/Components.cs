@@ -46,7 +46,6 @@ namespace UnityEngine {
 
 	public struct Ray {
 		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
 	public struct RaycastHit {
@@ -56,7 +55,7 @@ namespace UnityEngine {
 	}
 
 	public static class LayerMask {
-		public static int NameToLayer(string name) { return name == "Ground" ? 8 : name == "Default" ? 0 : -1; }
+		public static int NameToLayer(string name) { return name == "Ground" ? 8 : 0; }
 	}
 
 	public static class Physics {
@@ -133,7 +132,7 @@ namespace UnityEngine {
 	public class Renderer : Component {
 		public bool enabled = true;
 		Material shared;
-		public Material material { get { return shared ?? (shared = new Material()); } set { shared = value; } }
+		public Material material { get { return shared ?? (shared = new Material()); } }
 
 		public bool isVisible {
 			get {
