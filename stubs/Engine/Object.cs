@@ -64,7 +64,7 @@ namespace UnityEngine {
 
 		public void SetActive(bool value) {
 			activeSelf = value;
-			if(value && !Host.building) Host.AwakeTree(this);
+			if(value && !isAsset && !Host.building) Host.AwakeTree(this);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
