@@ -82,6 +82,7 @@ public class MenuTests : Play {
 		Assert.True(Manager.hasSurvivorPack && ES2.Load<bool>("save.txt?tag=SurvivorPack"));
 		Assert.True(!Active("WindowBuy") && Active("WindowPurchased") && !Active("WindowRestore"));
 		Assert.True(Active("Survivor") && !Active("Buy"));
+		Assert.False(Find<Button>("Play").interactable);
 		Run("click PurchasedClose");
 		Assert.False(Active("WindowPurchased"));
 		Restart();

@@ -24,7 +24,8 @@ public class RuleTests : Play {
 
 	[Fact]
 	public void FarReplacementPicksTheFarthestLiveSpot() {
-		var manager = NewManager(new Vector3(1, 0, 0), new Vector3(50, 0, 0), new Vector3(-20, 0, 0), new Vector3(99, 0, 0));
+		var manager = NewManager(new Vector3(99, 0, 0), new Vector3(50, 0, 0), new Vector3(-20, 0, 0), new Vector3(-99, 0, 0));
+		Object.Destroy(manager.itemPlacement[0].t.gameObject);
 		Object.Destroy(manager.itemPlacement[3].t.gameObject);
 		Host.Update();
 		Assert.Same(manager.itemPlacement[1], manager.FarReplacement(Vector3.zero));

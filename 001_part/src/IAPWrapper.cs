@@ -20,8 +20,8 @@ public class IAPWrapper : MonoBehaviour {
 		Manager.OnSurvivorPackPurchased();
 		title.CheckSurvivorPack();
 		title.Buy(false);
-		title.Purchased(true);
 		title.Restore(false);
+		title.Purchased(true);
 	}
 	
 	public virtual void OnFailure () {

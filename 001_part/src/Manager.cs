@@ -189,12 +189,14 @@ public class Manager : MonoBehaviour {
    }
 
    public virtual ItemPlacement FarReplacement(Vector3 point) {
-      // Seeds the search with the first placement; a null result means the array is empty.
+      // Seeds the search with the first live placement; a null result means none is left.
       ItemPlacement ip = null;
       int i = 0;
       while (i < itemPlacement.Length) {
         ip = itemPlacement[i];
-        break;
+        if (ip != null && ip.t) break;
+        ip = null;
+        ++i;
       }
       if (ip != null) {
         for (var j = i + 1; j < itemPlacement.Length; ++j) {

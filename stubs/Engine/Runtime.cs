@@ -96,7 +96,7 @@ namespace UnityEngine {
 
 	public static class Application {
 		public static bool isMobilePlatform;
-		public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "player-save");
+		public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "player-save");
 		public static void LoadLevel(string name) { Host.pendingScene = name; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
