@@ -11,7 +11,9 @@ public static class Program {
 		Host.Logged += Console.WriteLine;
 		Host.SceneLoaded += name => Console.WriteLine("scene " + name);
 		Host.LabelShown += Console.WriteLine;
-		Scenes.Boot(args.Length > 0 ? args[0] : "Logo");
+		Application.isMobilePlatform = args.Contains("--phone");
+		Manager.isDesktop = args.Contains("--desktop");
+		Scenes.Boot(args.FirstOrDefault(a => !a.StartsWith("--")) ?? "Logo");
 		string line;
 		while((line = Console.ReadLine()) != null) Commands.Run(line);
 	}
@@ -23,6 +25,11 @@ public static class Commands {
 	static void Frames(float seconds) {
 		var count = Math.Max(1, (int)Math.Round(seconds / Host.Step));
 		for(var i = 0; i < count; i++) Host.Update();
+	}
+
+	static void Finger(Vector2 position, TouchPhase phase, float seconds = 0) {
+		Host.touches = new[] { new Touch { fingerId = 0, position = position, phase = phase } };
+		Frames(seconds);
 	}
 
 	public static void Run(string line) {
@@ -58,6 +65,16 @@ public static class Commands {
 				Host.mouseDelta = new Vector2(Number(words[1]), Number(words[2]));
 				Host.mousePosition += (Vector3)Host.mouseDelta;
 				Frames(0);
+				break;
+			case "touch":
+			case "drag":
+				var at = new Vector2(Number(words[1]), Number(words[2]));
+				Finger(at, TouchPhase.Began);
+				if(words[0] == "drag") Finger(at = new Vector2(Number(words[3]), Number(words[4])), TouchPhase.Moved);
+				var held = words[0] == "drag" ? 5 : 3;
+				if(words.Length > held) Finger(at, TouchPhase.Stationary, Number(words[held]));
+				Finger(at, TouchPhase.Ended);
+				Host.touches = new Touch[0];
 				break;
 			case "type":
 				if(!TouchScreenKeyboard.Type(rest)) {

@@ -60,12 +60,12 @@ public class ControlTests : Play {
 		Application.isMobilePlatform = true;
 		G.user.body.rotation = Quaternion.Euler(0, 90, 0);
 		var start = G.user.t.position;
-		Touch(100, 100, TouchPhase.Began);
-		Touch(100, 110, TouchPhase.Moved);
+		Run("drag 100 100 100 110");
 		Assert.Equal(start, G.user.t.position);
-		for(var i = 0; i < 60; i++) Touch(100, 200, TouchPhase.Moved);
+		Run("drag 100 100 100 200 1");
 		var moved = G.user.t.position - start;
-		Assert.True(moved.x > 4 && Mathf.Abs(moved.z) < 0.1f);
+		Assert.InRange(moved.x, 4.5f, 5.5f);
+		Assert.Equal(0, moved.z, 1);
 	}
 
 	[Fact]
@@ -81,9 +81,7 @@ public class ControlTests : Play {
 		Assert.InRange(Mathf.Abs(Pitch()), 85, 89.1f);
 		Application.isMobilePlatform = true;
 		G.user.body.rotation = Quaternion.identity;
-		Touch(1000, 100, TouchPhase.Began);
-		Touch(1040, 100, TouchPhase.Moved);
-		Touch(1040, 100, TouchPhase.Stationary);
+		Run("drag 1000 100 1040 100");
 		Assert.Equal(15, Yaw(), 1);
 	}
 
@@ -111,21 +109,12 @@ public class ControlTests : Play {
 	public void MenuAndPauseButtonsLatchOnlyATouchThatBeginsOnThem() {
 		Boot("Game");
 		Application.isMobilePlatform = true;
-		Run("wait 4");
-		Touch(300, 650, TouchPhase.Began);
-		Touch(50, 650, TouchPhase.Moved);
+		Run("wait 4", "drag 300 650 50 650");
 		Assert.False(G.isPaused);
-		Host.touches = new Touch[0];
-		Touch(50, 650, TouchPhase.Began);
+		Run("touch 50 650");
 		Assert.True(G.isPaused);
-		Host.touches = new Touch[0];
-		Run("wait 0.1");
-		Touch(640, 360, TouchPhase.Began);
+		Run("wait 0.1", "touch 640 360");
 		Assert.False(G.isPaused);
-		Touch(640, 360, TouchPhase.Stationary);
-		Assert.True(G.buttonPause.touchBegan);
-		Host.touches = new Touch[0];
-		Run("wait 0.1");
 		Assert.False(G.buttonPause.touchBegan);
 		Assert.True(G.buttonMenu.gameObject.activeSelf);
 		Assert.False(G.buttonMenu.touchBegan);

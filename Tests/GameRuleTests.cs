@@ -56,11 +56,9 @@ public class GameRuleTests : Play {
 		Application.isMobilePlatform = true;
 		Assert.True(ChaseArrives());
 		Assert.Contains("Time's up", labels);
-		Touch(300, 100, TouchPhase.Began);
-		Touch(640, 100, TouchPhase.Moved);
+		Run("drag 300 100 640 100");
 		Assert.False(bear.used);
-		Host.touches = new Touch[0];
-		Touch(640, 100, TouchPhase.Began);
+		Run("touch 640 100");
 		Assert.True(bear.used);
 	}
 

@@ -50,10 +50,5 @@ public abstract class Play : IDisposable {
 		return condition();
 	}
 
-	protected static void Touch(float x, float y, TouchPhase phase) {
-		Host.touches = new[] { new Touch { fingerId = 0, position = new Vector2(x, y), phase = phase } };
-		Host.Update();
-	}
-
 	protected static T Find<T>(string name) where T : class { return GameObject.Find(name)?.GetComponent<T>(); }
 }
