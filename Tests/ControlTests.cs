@@ -36,6 +36,13 @@ public class ControlTests : Play {
 		var steps = G.footstepDirt.playCount;
 		Run("wait 1");
 		Assert.Equal(steps, G.footstepDirt.playCount);
+		Host.keys.Add(KeyCode.W);
+		Run("wait 1");
+		G.StartCoroutine(G.GameOver(false, "you lose"));
+		steps = G.footstepDirt.playCount;
+		Run("wait 2");
+		Host.keys.Clear();
+		Assert.Equal(steps, G.footstepDirt.playCount);
 	}
 
 	[Fact]

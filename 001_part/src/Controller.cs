@@ -46,7 +46,7 @@ public class Controller : MonoBehaviour {
 		if(g.CanControl()){
 			SetDirection();
 			characterController.SimpleMove(movement);
-		}
+		}else ResetDirection();
 		
 	}
 	

@@ -200,15 +200,16 @@ public class RPad : MonoBehaviour
         }
         
         // Fades at 4 alpha per second, so 0 to 1 takes a quarter second, capped by maxAlpha.
+        float fade = Event.current.type == EventType.Repaint ? Time.deltaTime * 4 : 0;
         if (latching)
         {
-            anchor.AddAlpha(Time.deltaTime * 4);
-            anchor2.AddAlpha(Time.deltaTime * 4);
+            anchor.AddAlpha(fade);
+            anchor2.AddAlpha(fade);
         }
         else
         {
-            anchor.AddAlpha(-Time.deltaTime * 4);
-            anchor2.AddAlpha(-Time.deltaTime * 4);
+            anchor.AddAlpha(-fade);
+            anchor2.AddAlpha(-fade);
         }
 
         if (latching)
