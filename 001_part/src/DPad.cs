@@ -59,7 +59,7 @@ public class DPad : MonoBehaviour
 {
     private Manager g;
     private UnityEngine.Vector2 initialTouchPos;
-    private int dafaultSpacing;
+    private int defaultSpacing;
     private int fingerId;
     private UnityEngine.Vector2 position;
     private bool latching;
@@ -83,7 +83,7 @@ public class DPad : MonoBehaviour
     public DPad()
     {
         // Given in unscaled pixels; Settings multiplies it by the UI factor.
-        this.dafaultSpacing = 15;
+        this.defaultSpacing = 15;
     }
 
     public virtual void Awake()
@@ -127,7 +127,7 @@ public class DPad : MonoBehaviour
 
         // The UI factor is integral, so spacing stays whole: 15 becomes 30 at factor 2. Each call
         // scales again, so Settings must run once.
-        dafaultSpacing *= Manager.UIFactor();
+        defaultSpacing *= Manager.UIFactor();
         anchor.rect.width = size.x * Manager.UIFactor();
         anchor.rect.height = size.y * Manager.UIFactor();
         anchor2.rect.width = size.x * Manager.UIFactor();
@@ -325,7 +325,7 @@ public class DPad : MonoBehaviour
     {
         // Squared compare avoids a square root. The finger must move strictly more than the
         // spacing, e.g. over 30 px at factor 2.
-        return (position - initialTouchPos).sqrMagnitude > dafaultSpacing * dafaultSpacing;
+        return (position - initialTouchPos).sqrMagnitude > defaultSpacing * defaultSpacing;
     }
 
     /// <summary>

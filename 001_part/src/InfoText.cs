@@ -10,7 +10,7 @@ public class InfoText : MonoBehaviour {
 	public HudText text;
 	public HudIcon bg;
 	
-	public virtual void Init (string @string, Color color, bool fade, float fadeSpeed, float fadeStaySec) {
+	public virtual void Init (string message, Color color, bool fade, float fadeSpeed, float fadeStaySec) {
 
 		// Publishes this as the current message; Ending waits until this reference becomes null
 		// before loading the next scene.
@@ -34,7 +34,7 @@ public class InfoText : MonoBehaviour {
 		bg.rect.height *= Manager.UIFactor() * 2.5f;
 		bg.rect.y = bg.rect.height / 2;
 		
-		text.@string = @string;
+		text.@string = message;
 		text.color = color;
 		if(fade) StartCoroutine(Fade(fadeSpeed, fadeStaySec));
 		else text.color.a = 1;

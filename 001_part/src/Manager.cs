@@ -338,7 +338,7 @@ public class Manager : MonoBehaviour {
       monster.OnFarewellEnter();
    }
 
-   public virtual IEnumerator GameOver(bool forced, string @string) {
+   public virtual IEnumerator GameOver(bool forced, string message) {
       // A forced game over runs even after a clear or an earlier game over; otherwise only the
       // first call proceeds.
       if (!forced && !IsPlaying()) yield break;
@@ -354,7 +354,7 @@ public class Manager : MonoBehaviour {
 
       while (!fadeIn.hasCovered) yield return null;
 
-      SetInfoText(true, @string, Color.white, true, 1, 2);
+      SetInfoText(true, message, Color.white, true, 1, 2);
       yield return new WaitForSeconds(1);
 
       childGameOver.Play();
@@ -516,7 +516,7 @@ public class Manager : MonoBehaviour {
       else ResumeRecording();
    }
 
-   public static void SetInfoText(bool forced, string @string, Color color,
+   public static void SetInfoText(bool forced, string message, Color color,
        bool fade, float fadeSpeed, float fadeStaySec) {
       // Unforced messages are suppressed after game over so only the death text appears.
       if (!forced && reference && reference.isOver) return;
@@ -524,7 +524,7 @@ public class Manager : MonoBehaviour {
       var infoText = ((GameObject) GameObject.Instantiate(Resources.Load("InfoText",
           typeof(GameObject)), Vector3.zero,
           Quaternion.identity)).GetComponent(typeof(InfoText)) as InfoText;
-      infoText.Init(@string, color, fade, fadeSpeed, fadeStaySec);
+      infoText.Init(message, color, fade, fadeSpeed, fadeStaySec);
    }
 
    // If set to instant cover, fade screen goes to cover instantly instead of

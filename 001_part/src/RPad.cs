@@ -11,7 +11,7 @@ public class RPad : MonoBehaviour
 {
     private Manager g;
     private Vector2 initialTouchPos;
-    private int dafaultSpacing;
+    private int defaultSpacing;
     private int fingerId;
     private Vector2 position;
     private bool latching;
@@ -35,7 +35,7 @@ public class RPad : MonoBehaviour
 
     public RPad()
     {
-        this.dafaultSpacing = 15;
+        this.defaultSpacing = 15;
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ public class RPad : MonoBehaviour
 
         // The UI factor is integral, so 15 becomes 30 at factor 2. Each call scales again, so
         // Settings must run once.
-        dafaultSpacing *= Manager.UIFactor();
+        defaultSpacing *= Manager.UIFactor();
         anchor.rect.width = size.x * Manager.UIFactor();
         anchor.rect.height = size.y * Manager.UIFactor();
         anchor2.rect.width = size.x * Manager.UIFactor();
@@ -282,7 +282,7 @@ public class RPad : MonoBehaviour
     /// </summary>
     public virtual bool HasMovedEnough()
     {
-        return (touch.position - initialTouchPos).sqrMagnitude > dafaultSpacing * dafaultSpacing;
+        return (touch.position - initialTouchPos).sqrMagnitude > defaultSpacing * defaultSpacing;
     }
 
     /// <summary>

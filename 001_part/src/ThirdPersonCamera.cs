@@ -116,19 +116,19 @@ public class ThirdPersonCamera : MonoBehaviour
 		// lines.
 		y = Vector3.Angle ( forward, clampPos );
 		// FINDS ANGLE DIFFERENCE BETWEEN CLAMPED Y = 0 AND CAM_FORWARD
-		int IsYInverted;
-		IsYInverted = forward.y <= clampPos.y ? -1 : 1;
-		y = y * IsYInverted;
-		float bg;
-		bg = 0;
+		int ySign;
+		ySign = forward.y <= clampPos.y ? -1 : 1;
+		y = y * ySign;
+		float clampedAmountY;
+		clampedAmountY = 0;
 		if ( rotateamountY > 0 )
 		{
 			// Example: pitch 85 and input 10 would reach 95, so only 4 degrees are applied to stop
 			// at 89.
 			if ( y + rotateamountY > rotateAngle ) // ANGLED TOO DEEP DOWNWARDS?
 			{
-				bg = rotateamountY - ( ( y + rotateamountY ) - rotateAngle ); // CALCULATES DIFFERENCE BETWEEN PREVIEW AND ACTUAL ROATATION, THEN SUBTRACT TO CLAMP
-				RotateY ( bg );
+				clampedAmountY = rotateamountY - ( ( y + rotateamountY ) - rotateAngle ); // CALCULATES DIFFERENCE BETWEEN PREVIEW AND ACTUAL ROATATION, THEN SUBTRACT TO CLAMP
+				RotateY ( clampedAmountY );
 			}
 			else RotateY ( rotateamountY );
 		}
@@ -138,8 +138,8 @@ public class ThirdPersonCamera : MonoBehaviour
 			rotateAngle = rotateAngle * -1;
 			if ( y + rotateamountY < rotateAngle ) // ANGLED TOO DEEP UPWARDS ?
 			{
-				bg = rotateamountY - ( ( y + rotateamountY ) - rotateAngle );
-				RotateY ( bg );
+				clampedAmountY = rotateamountY - ( ( y + rotateamountY ) - rotateAngle );
+				RotateY ( clampedAmountY );
 			}
 			else RotateY ( rotateamountY );
 		}
