@@ -75,8 +75,8 @@ public class Controller : MonoBehaviour {
 	public virtual void SetSplashShake (Vector3 pos, int pow, int dim) {		
 		// Strength falls off linearly to zero at 90 units from the user; with pow 30, a hit 30
 		// units away gives (90-30)/30 = 2.
-		var temp = (90-(pos - g.user.t.position).magnitude) / pow;
-		SetShake((temp <= 0) ? 0 : temp, dim);
+		var strength = (90-(pos - g.user.t.position).magnitude) / pow;
+		SetShake((strength <= 0) ? 0 : strength, dim);
 	}
 	
 	public virtual void StopShake () { shakePow = 0; }
