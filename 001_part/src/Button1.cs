@@ -42,30 +42,12 @@ public class Button1 : MonoBehaviour
     /// </summary>
     public virtual void Settings()
     {
-        {
-            float value = gui.pixelInset.y * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.y = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.width * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.width = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.height * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.height = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = Screen.width/2 - gui.pixelInset.width/2;
-            var inset = gui.pixelInset;
-            inset.x = value;
-            gui.pixelInset = inset;
-        }
+        var inset = gui.pixelInset;
+        inset.y *= Manager.UIFactor();
+        inset.width *= Manager.UIFactor();
+        inset.height *= Manager.UIFactor();
+        inset.x = Screen.width/2 - inset.width/2;
+        gui.pixelInset = inset;
     }
 
     /// <summary>
@@ -74,7 +56,7 @@ public class Button1 : MonoBehaviour
     /// </summary>
     public virtual bool Latched()
     {
-        return !(fingerId == -1);
+        return fingerId != -1;
     }
 
     public virtual bool IsTouchIdentical(int id)

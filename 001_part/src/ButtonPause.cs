@@ -43,30 +43,12 @@ public class ButtonPause : MonoBehaviour
     /// </summary>
     public virtual void Settings()
     {
-        {
-            float value = gui.pixelInset.x * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.x = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.y * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.y = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.width * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.width = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.height * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.height = value;
-            gui.pixelInset = inset;
-        }
+        var inset = gui.pixelInset;
+        inset.x *= Manager.UIFactor();
+        inset.y *= Manager.UIFactor();
+        inset.width *= Manager.UIFactor();
+        inset.height *= Manager.UIFactor();
+        gui.pixelInset = inset;
     }
 
     /// <summary>
@@ -75,7 +57,7 @@ public class ButtonPause : MonoBehaviour
     /// </summary>
     public virtual bool Latched()
     {
-        return !(fingerId == -1);
+        return fingerId != -1;
     }
 
     public virtual bool IsTouchIdentical(int id)

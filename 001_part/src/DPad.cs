@@ -58,10 +58,10 @@ public class PadAnchor
 public class DPad : MonoBehaviour
 {
     private Manager g;
-    private UnityEngine.Vector2 initialTouchPos;
+    private Vector2 initialTouchPos;
     private int defaultSpacing;
     private int fingerId;
-    private UnityEngine.Vector2 position;
+    private Vector2 position;
     private bool latching;
     [HideInInspector]
     public bool canMove;
@@ -78,7 +78,7 @@ public class DPad : MonoBehaviour
     public PadAnchor anchor2;
 
     // the size for the anchors
-    public UnityEngine.Vector2 size;
+    public Vector2 size;
 
     public DPad()
     {
@@ -100,30 +100,12 @@ public class DPad : MonoBehaviour
 
     public virtual void Settings()
     {
-        {
-            float value = gui.pixelInset.x * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.x = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.y * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.y = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.width * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.width = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.height * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.height = value;
-            gui.pixelInset = inset;
-        }
+        var inset = gui.pixelInset;
+        inset.x *= Manager.UIFactor();
+        inset.y *= Manager.UIFactor();
+        inset.width *= Manager.UIFactor();
+        inset.height *= Manager.UIFactor();
+        gui.pixelInset = inset;
 
         // The UI factor is integral, so spacing stays whole: 15 becomes 30 at factor 2. Each call
         // scales again, so Settings must run once.
@@ -137,7 +119,7 @@ public class DPad : MonoBehaviour
 
     public virtual bool Latched()
     {
-        return !(fingerId == -1);
+        return fingerId != -1;
     }
 
     public virtual bool IsTouchIdentical(int id)
@@ -214,7 +196,7 @@ public class DPad : MonoBehaviour
     public virtual void Latch(int id, Vector3 position)
     {
         fingerId = id;
-        initialTouchPos = (UnityEngine.Vector2)position;
+        initialTouchPos = position;
         SetAnchor();
     }
 
@@ -222,9 +204,9 @@ public class DPad : MonoBehaviour
     /// Touch y counts from the bottom and GUI y from the top. On a 1080 px screen, a touch at y 100
     /// becomes GUI y 980.
     /// </summary>
-    public virtual UnityEngine.Vector2 InitialTouchPosReversed()
+    public virtual Vector2 InitialTouchPosReversed()
     {
-        return new UnityEngine.Vector2(initialTouchPos.x, UnityEngine.Screen.height - initialTouchPos.y);
+        return new Vector2(initialTouchPos.x, Screen.height - initialTouchPos.y);
     }
 
     /// <summary>
@@ -249,9 +231,8 @@ public class DPad : MonoBehaviour
         if (anchor.IsShowing())
         {
             GUI.color = anchor.color;
-            float anchorAlpha = anchor.alpha;
             var anchorColor = GUI.color;
-            anchorColor.a = anchorAlpha;
+            anchorColor.a = anchor.alpha;
             GUI.color = anchorColor;
             GUI.DrawTexture(anchor.rect, anchor.texture, ScaleMode.ScaleToFit, true, 0);
         }
@@ -273,28 +254,27 @@ public class DPad : MonoBehaviour
         if (latching)
         {
             var initial = InitialTouchPosReversed();
-            var pos = new UnityEngine.Vector2(position.x, Screen.height - position.y);
+            var pos = new Vector2(position.x, Screen.height - position.y);
             var touchPos = pos - initial;
             // Keeps the knob within range of the start. At factor 2 the range is 60, so a finger
             // 100 px to the right puts the knob 60 px right.
             int range = 30 * Manager.UIFactor();
-            pos = (touchPos).magnitude >= range ? initial + (touchPos).normalized * range : pos;
+            pos = touchPos.magnitude >= range ? initial + touchPos.normalized * range : pos;
             anchor2.rect.x = pos.x - anchor2.rect.width/2;
             anchor2.rect.y = pos.y - anchor2.rect.height/2;
         }
 
         // alpha is the default alpha for the inside anchor
         GUI.color = anchor2.color;
-        float innerAlpha = anchor2.alpha;
         var innerColor = GUI.color;
-        innerColor.a = innerAlpha;
+        innerColor.a = anchor2.alpha;
         GUI.color = innerColor;
 
         // The knob is drawn only while the outer anchor shows, so both vanish together.
         if(anchor.IsShowing())
         GUI.DrawTexture(anchor2.rect, anchor2.texture, ScaleMode.ScaleToFit, true, 0);
 
-        GUI.matrix = UnityEngine.Matrix4x4.identity;
+        GUI.matrix = Matrix4x4.identity;
     }
 
     /// <summary>
@@ -334,19 +314,19 @@ public class DPad : MonoBehaviour
     /// </summary>
     public virtual float GetAngle()
     {
-        var b = new UnityEngine.Vector2(0, 1);
+        var b = new Vector2(0, 1);
         var a = (position - initialTouchPos).normalized;
 
-        return UnityEngine.Vector2.Angle(a, b);
+        return Vector2.Angle(a, b);
     }
 
     /// <summary>
     /// Maps the drag onto the ground plane, with screen x to x and screen y to z: a drag of (20,
     /// -10) gives (20, 0, -10). Length is in pixels and not normalized.
     /// </summary>
-    public virtual UnityEngine.Vector3 GetDirection()
+    public virtual Vector3 GetDirection()
     {
-        var dir = (UnityEngine.Vector3)(position - initialTouchPos);
+        var dir = (Vector3)(position - initialTouchPos);
         dir.z = dir.y;
         dir.y = 0;
         return dir;
@@ -356,13 +336,13 @@ public class DPad : MonoBehaviour
     {
         // Vector3 == compares within a tiny tolerance, so this holds only while the finger sits on
         // the start point.
-        return GetDirection() == UnityEngine.Vector3.zero;
+        return GetDirection() == Vector3.zero;
     }
 
     public virtual bool IsTouchingLeft()
     {
         // True only strictly left of the start; equal x counts as right.
-        return (int)((position.x >= initialTouchPos.x)?0:1) != 0;
+        return position.x < initialTouchPos.x;
     }
 
     /// <summary>

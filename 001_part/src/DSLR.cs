@@ -34,6 +34,4 @@ public class DSLR : MonoBehaviour {
 	
 	}
 	
-	public DSLR () {}
-	
 }

@@ -17,7 +17,7 @@ public class InfoText : MonoBehaviour {
 		Manager.infoText = this;
 		
 		hudTextStyle.font = font;
-		hudTextStyle.fontSize = (int) (32 * Manager.UIFactor());
+		hudTextStyle.fontSize = 32 * Manager.UIFactor();
 		
 		// These scale the inspector values in place, so calling Init twice on one object would
 		// scale them twice.

@@ -19,7 +19,7 @@ public class LightFlicker : MonoBehaviour
 	public virtual void Update ()
 	{
 		// Still flickers when no Manager exists; it only freezes when one exists and is paused.
-		if ( ( bool ) Manager.reference && Manager.reference.isPaused ) return;
+		if ( Manager.reference && Manager.reference.isPaused ) return;
 		lighting.intensity = initialIntensity + UnityEngine.Random.Range ( -power, power );
 	}
 

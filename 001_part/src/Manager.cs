@@ -174,7 +174,7 @@ public class Manager : MonoBehaviour {
    public virtual ItemPlacement RandomPlacement() {
       // A random start index and a random walking direction spread picks across the array instead
       // of always favouring the next free slot after a fixed point.
-      bool plus = Random.Range(0, 2) == 0 ? true : false;
+      bool plus = Random.Range(0, 2) == 0;
       int i = Random.Range(0, itemPlacement.Length);
       while (true) {
         if (plus) {
@@ -223,7 +223,7 @@ public class Manager : MonoBehaviour {
       for (i = 0; i < inventory.Count; ++i) {
          // Only the first usable item is spent per call, so a single use hides the player once.
          if (CanUseItem(i)) {
-            ((Item) inventory[i]).used = true;
+            inventory[i].used = true;
             monster.OnHideEnterDelayed();
             break;
          }
@@ -256,7 +256,7 @@ public class Manager : MonoBehaviour {
    public virtual bool HasKey() {
       int i;
       for (i = 0; i < inventory.Count; ++i) {
-        if (((Item) inventory[i]).type == ItemType.Key) return true;
+        if (inventory[i].type == ItemType.Key) return true;
       }
       return false;
    }
@@ -472,21 +472,19 @@ public class Manager : MonoBehaviour {
 
    public virtual Vector3 GetVectorRotatedAround(Vector3 vector, float angle,
        Vector3 axis) {
-      Quaternion q = Quaternion.AngleAxis(angle, axis);
-      return q * vector;
+      return Quaternion.AngleAxis(angle, axis) * vector;
    }
 
    public virtual Vector3 GetVectorRotatedAlongY(Vector3 vector, float angle) {
-      vector = Quaternion.Euler(0, angle, 0) * vector;
-      return vector;
+      return Quaternion.Euler(0, angle, 0) * vector;
    }
 
    public virtual Vector3 GetVectorRotated(Vector3 vector, float angle) {
       // Rotates in the XZ plane around the origin and leaves y unchanged; for (1,0,0) at 90
-      // degrees the result is about (0,0,1). The multiplier converts degrees to radians.
+      // degrees the result is about (0,0,1).
       var rho = Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z);
       var theta = Mathf.Atan2(vector.z, vector.x);
-      var radian = angle * 0.0174532924f;
+      var radian = angle * Mathf.Deg2Rad;
 
       vector.x = rho * Mathf.Cos(theta + radian);
       vector.z = rho * Mathf.Sin(theta + radian);
@@ -598,8 +596,5 @@ public class Manager : MonoBehaviour {
 
    public virtual bool IsColliderUser(Collider collider) {
       return collider == controller.characterController;
-   }
-
-   public virtual void Main() {
    }
 }

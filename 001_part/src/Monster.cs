@@ -381,8 +381,4 @@ public class Monster : MonoBehaviour
 	public virtual bool HasReachedNavTarget (){return !navAgent.pathPending && navAgent.remainingDistance <= navAgent.stoppingDistance && (!navAgent.hasPath || navAgent.velocity.sqrMagnitude == 0);}
 	public virtual void SetAnimSpeed (string name, float speed){ani [name].speed = speed;}
 	public virtual void SetTarget (Transform target){this.target = target;}
-
-	public virtual void Main ()
-	{
-	}
 }

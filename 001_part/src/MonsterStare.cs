@@ -15,8 +15,4 @@ public class MonsterStare : MonoBehaviour
 		head.position = headHolder.position;
 		head.LookAt (g.user.camHolder.position);
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

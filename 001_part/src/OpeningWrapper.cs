@@ -8,8 +8,4 @@ public class OpeningWrapper : MonoBehaviour
 	/// </summary>
 	public virtual void LoadNext ()
 	{StartCoroutine (Manager.LoadScene (false, "Menu", 3));	}
-
-	public virtual void Main ()
-	{
-	}
 }

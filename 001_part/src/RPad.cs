@@ -54,30 +54,12 @@ public class RPad : MonoBehaviour
 
     public virtual void Settings()
     {
-        {
-            float value = gui.pixelInset.x * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.x = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.y * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.y = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.width * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.width = value;
-            gui.pixelInset = inset;
-        }
-        {
-            float value = gui.pixelInset.height * Manager.UIFactor();
-            var inset = gui.pixelInset;
-            inset.height = value;
-            gui.pixelInset = inset;
-        }
+        var inset = gui.pixelInset;
+        inset.x *= Manager.UIFactor();
+        inset.y *= Manager.UIFactor();
+        inset.width *= Manager.UIFactor();
+        inset.height *= Manager.UIFactor();
+        gui.pixelInset = inset;
 
         // The UI factor is integral, so 15 becomes 30 at factor 2. Each call scales again, so
         // Settings must run once.
@@ -90,7 +72,7 @@ public class RPad : MonoBehaviour
 				
     public virtual bool Latched()
     {
-        return !(fingerId == -1);
+        return fingerId != -1;
     }
 
     public virtual bool IsTouchIdentical(int id)
@@ -160,7 +142,7 @@ public class RPad : MonoBehaviour
     public virtual void Latch(int id, Vector3 position)
     {
         fingerId = id;
-        initialTouchPos = (Vector2)position;
+        initialTouchPos = position;
         SetAnchor();
     }
 
@@ -192,9 +174,8 @@ public class RPad : MonoBehaviour
         if (anchor.IsShowing())
         {
             GUI.color = anchor.color;
-            float anchorAlpha = anchor.alpha;
             var anchorColor = GUI.color;
-            anchorColor.a = anchorAlpha;
+            anchorColor.a = anchor.alpha;
             GUI.color = anchorColor;
             GUI.DrawTexture(anchor.rect, anchor.texture, ScaleMode.ScaleToFit, true, 0);
         }
@@ -220,22 +201,21 @@ public class RPad : MonoBehaviour
             // Clamps the knob to range: at factor 2 the range is 60, so a drag of 100 px places it
             // 60 px out.
             int range = 30 * Manager.UIFactor();
-            pos = (touchPos).magnitude >= range ? initial + (touchPos).normalized * range : pos;
+            pos = touchPos.magnitude >= range ? initial + touchPos.normalized * range : pos;
             anchor2.rect.x = pos.x - anchor2.rect.width/2;
             anchor2.rect.y = pos.y - anchor2.rect.height/2;
         }
 
         // alpha is the default alpha for the inside anchor
         GUI.color = anchor2.color;
-        float innerAlpha = anchor2.alpha;
         var innerColor = GUI.color;
-        innerColor.a = innerAlpha;
+        innerColor.a = anchor2.alpha;
         GUI.color = innerColor;
 
         if(anchor.IsShowing())
             GUI.DrawTexture(anchor2.rect, anchor2.texture, ScaleMode.ScaleToFit, true, 0);
 
-        GUI.matrix = UnityEngine.Matrix4x4.identity;	    
+        GUI.matrix = Matrix4x4.identity;	    
     }
 			
     /// <summary>

@@ -19,7 +19,7 @@ public class Singleton : MonoBehaviour
 			for ( int i = 0; i < @object.Length; i++ )
 			{
 				// Spawned copies survive scene loads, so they exist once for the whole session.
-				DontDestroyOnLoad ( ( GameObject ) Instantiate ( @object [ i ], Vector3.zero, Quaternion.identity ) );
+				DontDestroyOnLoad ( Instantiate ( @object [ i ], Vector3.zero, Quaternion.identity ) );
 			}
 		}
 		hasSet = true;

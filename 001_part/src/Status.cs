@@ -39,7 +39,7 @@ public class Status : MonoBehaviour
 		{
 			// Example: with initialX 10 and width 64, slot 2 is drawn at x 138.
 			rect.x = initialX + ( rect.width * i );
-			GUI.DrawTexture ( RectAnchored ( ImageAnchor.TopLeft, rect ), ( Texture ) g.inventory [ i ].icon, ScaleMode.ScaleToFit, true );
+			GUI.DrawTexture ( RectAnchored ( ImageAnchor.TopLeft, rect ), g.inventory [ i ].icon, ScaleMode.ScaleToFit, true );
 			// Used items get a second texture drawn over the icon.
 			if ( g.inventory [ i ].used ) GUI.DrawTexture ( RectAnchored ( ImageAnchor.TopLeft, rect ), iconUsed, ScaleMode.ScaleToFit, true );
 		}

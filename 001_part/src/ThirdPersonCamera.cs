@@ -99,28 +99,20 @@ public class ThirdPersonCamera : MonoBehaviour
 		range = range / Screen.width * 480;
 		range = range / initialFoV * curFoV;
 		// THIS FACTORS IN ZOOM ( EMULATES ROTATING LESS WHENLENS IS FURTHER AWAY )
-		float rotateamountX;
-		rotateamountX = range.x;
-		float rotateamountY;
-		rotateamountY = range.y;
-		int rotateAngle;
-		rotateAngle = 89;
+		float rotateamountX = range.x;
+		float rotateamountY = range.y;
+		int rotateAngle = 89;
 		RotateX ( rotateamountX );
-		Vector3 forward;
-		forward = body.forward;
-		Vector3 clampPos;
-		clampPos = Manager.Vector2D ( body.forward );
+		Vector3 forward = body.forward;
+		Vector3 clampPos = Manager.Vector2D ( body.forward );
 		// IS CAM FACING UP OR DOWN ?
-		float y;
 		// Angle between the view and its flattened copy: the current pitch, signed on the next
 		// lines.
-		y = Vector3.Angle ( forward, clampPos );
+		float y = Vector3.Angle ( forward, clampPos );
 		// FINDS ANGLE DIFFERENCE BETWEEN CLAMPED Y = 0 AND CAM_FORWARD
-		int ySign;
-		ySign = forward.y <= clampPos.y ? -1 : 1;
+		int ySign = forward.y <= clampPos.y ? -1 : 1;
 		y = y * ySign;
-		float clampedAmountY;
-		clampedAmountY = 0;
+		float clampedAmountY = 0;
 		if ( rotateamountY > 0 )
 		{
 			// Example: pitch 85 and input 10 would reach 95, so only 4 degrees are applied to stop
@@ -161,7 +153,7 @@ public class ThirdPersonCamera : MonoBehaviour
 
 	public virtual Vector2 GetInput ()
 	{
-		return Manager.IsMobile () ? ( Vector2 ) g.rpad.touch.position : ( Vector2 ) Input.mousePosition;
+		return Manager.IsMobile () ? g.rpad.touch.position : ( Vector2 ) Input.mousePosition;
 	}
 
 	public virtual void CheckInput ()
@@ -197,8 +189,7 @@ public class ThirdPersonCamera : MonoBehaviour
 
 	public virtual bool IsLooking ( Transform targetT, Renderer targetRenderer )
 	{
-		bool isVisible;
-		isVisible = targetRenderer.isVisible;
+		bool isVisible = targetRenderer.isVisible;
 		if ( !isVisible )
 		{
 			// Off-screen targets still count as seen when within 30 degrees of the view direction.
@@ -238,9 +229,8 @@ public class ThirdPersonCamera : MonoBehaviour
 				isTryingToLight = true;
 				yield return new WaitForSeconds ( UnityEngine.Random.Range ( 0.2f, 0.6f ) );
 				g.lighterOpen.Play ();
-				int tryCount;
 				// One to four strikes; Random.Range with ints excludes the top value.
-				tryCount = UnityEngine.Random.Range ( 1, 5 );
+				int tryCount = UnityEngine.Random.Range ( 1, 5 );
 				int i = 0;
 				while ( i < tryCount )
 				{
