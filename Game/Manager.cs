@@ -219,8 +219,7 @@ public class Manager : MonoBehaviour {
    }
 
    public virtual void UseItem() {
-      int i;
-      for (i = 0; i < inventory.Count; ++i) {
+      for (int i = 0; i < inventory.Count; ++i) {
          // Only the first usable item is spent per call, so a single use hides the player once.
          if (CanUseItem(i)) {
             inventory[i].used = true;
@@ -254,8 +253,7 @@ public class Manager : MonoBehaviour {
    }
 
    public virtual bool HasKey() {
-      int i;
-      for (i = 0; i < inventory.Count; ++i) {
+      for (int i = 0; i < inventory.Count; ++i) {
         if (inventory[i].type == ItemType.Key) return true;
       }
       return false;

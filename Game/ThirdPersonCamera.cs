@@ -137,7 +137,7 @@ public class ThirdPersonCamera : MonoBehaviour
 		}
 		// Storing this frame's position makes the next touch delta relative to it, not to where
 		// the drag began.
-		lookStart = ( Vector3 ) inputPos;
+		lookStart = inputPos;
 	}
 
 	public virtual void RotateX ( float x )
@@ -164,7 +164,7 @@ public class ThirdPersonCamera : MonoBehaviour
 			{
 				isLooking = true; // SET LOOKING TO TRUE IF TOUCH IS DOWN INSIDE RIGHTPAD
 				// A new drag starts from the current touch, so the first frame gives no jump.
-				lookInitial = lookStart = ( Vector3 ) inputPos;
+				lookInitial = lookStart = inputPos;
 			}
 			if ( isLooking && !g.rpad.isActive ) isLooking = false;
 		}
